@@ -24,7 +24,7 @@ public class LedgeGrabBehaviour : MonoBehaviour
         // outer box in open air, which means a ledge corner.
         if (playerMovement.IsGrounded == false && // si joueur n'est PAS au sol
             playerMovement.Rb.velocity.y < 0f && // et le joueur tombe
-            playerMovement.currentPlayerStateGlobal == PlayerStates.EtatsDeJoueur.LIBRE && // et l'état actuel du joueur est en mode libre
+            playerMovement.currentPlayerStateGlobal == PlayerMovement.PlayerStateGlobal.Normal && // et l'état actuel du joueur est en mode libre
             canGrabLedge == true && // et il a le droit d'attraper une arête
             fullTileCol2D.IsTouchingLayers(groundMask) && // et le fulltile (petite boîte centrale) est en contact contre une couche
             !emptyTileCol2D.IsTouchingLayers(groundMask)) // et le !emptytile (la boîte dans le vide) n'est PAS en contact contre une couche
