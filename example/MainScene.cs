@@ -50,8 +50,9 @@ public static class MainScene
         rb.gravityScale = 3f;
         var animator = joueur.AddComponent<Animator>();
         animator.clipLengths["Player_ledgeClimb"] = 0.5f;
-        Child(joueur, "CorpsJoueur", 0f, 0f).tag = "PlayerBody";
-        Box(Objects["CorpsJoueur"], 0f, 0f, 0.8f, 1.6f);
+        var corps = Child(joueur, "CorpsJoueur", 0f, 0f);
+        corps.tag = "PlayerBody";
+        Box(corps, 0f, 0f, 0.8f, 1.6f);
         var groundCheck = Box(Child(joueur, "GroundCheck", 0f, -0.85f), 0f, 0f, 0.7f, 0.1f, true);
         var fullTile = Box(Child(joueur, "FullTile", 0.5f, 0.5f), 0f, 0f, 0.2f, 0.2f, true);
         var emptyTile = Box(Child(joueur, "EmptyTile", 0.5f, 1f), 0f, 0f, 0.2f, 0.2f, true);
@@ -130,11 +131,10 @@ public static class MainScene
         return box;
     }
 
-    static T Set<T>(T target, params (string field, object value)[] fields)
+    static void Set(object target, params (string field, object value)[] fields)
     {
         foreach (var (field, value) in fields)
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-        return target;
     }
 
     // L'importeur LDtk : range les champs, puis prévient les composants qui les lisent à l'import.

@@ -25,12 +25,11 @@ namespace UnityEngine
         public float gravityScale = 1f;
 
         // Un déplacement qui fait chevaucher un collider solide d'un autre objet est annulé sur cet axe.
-        internal void Move(Vector2 delta, bool alongX)
+        internal void Move(Vector2 delta, bool alongX, List<(Collider2D collider, Rigidbody2D body)> solids)
         {
             transform.position = transform.position + (Vector3)delta;
-            var own = Engine.All<Collider2D>().Where(c => !c.isTrigger && c.body == this).ToList();
-            var blocked = Engine.All<Collider2D>().Any(other => !other.isTrigger && other.body != this
-                && own.Any(c => Physics2D.Hit(c, other, -1e-4f)));
+            var own = solids.Where(s => s.body == this).ToList();
+            var blocked = solids.Any(other => other.body != this && own.Any(s => Physics2D.Hit(s.collider, other.collider, -1e-4f)));
             if (!blocked) return;
             transform.position = transform.position - (Vector3)delta;
             if (alongX) velocity.x = 0f; else velocity.y = 0f;
@@ -140,21 +139,24 @@ namespace UnityEngine
         internal static void Step()
         {
             float dt = Time.fixedDeltaTime;
+            // Chaque collider actif et son corps, trouvés une fois par pas.
+            var colliders = Engine.All<Collider2D>().ToList();
+            var bodies = colliders.Select(c => c.body).ToList();
+            var solids = colliders.Zip(bodies).Where(p => !p.First.isTrigger).ToList();
             foreach (var rb in Engine.All<Rigidbody2D>().ToList())
             {
                 rb.velocity += gravity * rb.gravityScale * dt;
-                rb.Move(new Vector2(rb.velocity.x * dt, 0f), true);
-                rb.Move(new Vector2(0f, rb.velocity.y * dt), false);
+                rb.Move(new Vector2(rb.velocity.x * dt, 0f), true, solids);
+                rb.Move(new Vector2(0f, rb.velocity.y * dt), false, solids);
             }
 
-            var colliders = Engine.All<Collider2D>().ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    Rigidbody2D ra = a.body, rb = b.body;
+                    Rigidbody2D ra = bodies[i], rb = bodies[j];
                     if (a.gameObject != b.gameObject && (a.isTrigger || b.isTrigger) && (ra is not null || rb is not null)
                         && ra != rb && Hit(a, b, 1e-4f))
                         now.Add((a, b));
