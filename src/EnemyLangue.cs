@@ -90,6 +90,7 @@ public class EnemyLangue : MonoBehaviour
     public void LancerAnimSleep()
     {
         anim.SetTrigger("Trigger_GoSleep");
+        isAwake = false;
     }
 
     private void OnTriggerEnter2D(Collider2D collision)
@@ -171,6 +172,9 @@ public class EnemyLangue : MonoBehaviour
         isDeactivated = false;
         isAttachedToPlayer = false;
         lr.enabled = false;
+        // Un lancer en cours s'arrête, sinon sa fin rattacherait la tête au joueur.
+        StopCoroutine("LangueLancer");
+        sr.enabled = true;
         sr.gameObject.transform.position = baseSRPosition;
         hasFinishedToAnimateLangue = false;
     }
@@ -180,6 +184,9 @@ public class EnemyLangue : MonoBehaviour
         LancerAnimSleep();
         isAttachedToPlayer = false;
         lr.enabled = false;
+        // Un lancer en cours s'arrête, sinon sa fin rattacherait la tête au joueur.
+        StopCoroutine("LangueLancer");
+        sr.enabled = true;
         sr.gameObject.transform.position = baseSRPosition;
         hasFinishedToAnimateLangue = false;
 

@@ -134,6 +134,16 @@ public class JobTests : SceneTest
         WalkTo(14f);
         Assert.True(Get<EnemyLangue>("Langue_Nothing").isAttachedToPlayer);
         Assert.False(preventLeft.isAttachedToPlayer);
+
+        // Lâchée avant la fin de son lancer de 0,2 s, une langue garde sa tête chez elle, visible.
+        Teleport(9.5f);
+        Input.Press("Jump");
+        RunUntil(() => preventLeft.isAttachedToPlayer, 60);
+        Tap("Dash");
+        Run(15);
+        Assert.True(Get<EnemyLangue>("Langue_Nothing").isAttachedToPlayer);
+        Assert.Equal(new Vector3(10f, 3.2f, 0f), Obj("Langue_PreventLeft_Tete").transform.position);
+        Assert.True(Get<SpriteRenderer>("Langue_PreventLeft_Tete").enabled);
     }
 
     [Fact]
@@ -153,6 +163,11 @@ public class JobTests : SceneTest
         Assert.True(Abilities.CanMoveLeft && Abilities.CanMoveRight && !Abilities.IsMovingAutoRight);
         Assert.False(Obj("TexteMindControl").activeSelf);
         Assert.Equal("Est libre!", Get<TextMeshPro>("TexteMindControl").text);
+
+        // Rendormie par la lumière, une langue du groupe 0 se réveille au contact suivant.
+        WalkTo(10f);
+        Tap("Jump", 20);
+        Assert.Equal(2, Output.ToString().Split('\n').Count(l => l.Contains("Langue_PreventLeft: trigger Trigger_GoWaking")));
     }
 
     [Fact]
