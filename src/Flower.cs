@@ -7,8 +7,7 @@ public class Flower : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        // The kill is triggered before the eat animation, and the flower shows no check that stops
-        // it from repeating.
+        // The kill is triggered before the eat animation, and nothing stops it from repeating.
         if (collision.tag == "PlayerBody")
         {
             PlayerMovement.instance.Tuer();

@@ -2,9 +2,6 @@ using UnityEngine;
 
 public static class GlobalParameters
 {
-    /// <summary>
-    /// The size constants are not used by the files shown.
-    /// </summary>
     public static int TileSize = 32;
 
     public static float LevelMinWidth = 32f;
