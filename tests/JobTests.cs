@@ -8,7 +8,7 @@ using static PlayerMovement;
 public class JobTests : SceneTest
 {
     [Fact]
-    public void J1_LevelStart()
+    public void LevelStart()
     {
         Assert.Same(Get<PlayerMovement>("Joueur"), Player);
         Assert.Same(Get<EnemyLangues>("EnemyLangues"), EnemyLangues.instance);
@@ -24,7 +24,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J2_Run()
+    public void RunTurnAndStop()
     {
         var animator = Get<Animator>("Joueur");
         Input.SetAxis("Horizontal", 1f);
@@ -57,7 +57,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J3_Jump()
+    public void Jump()
     {
         float tapped = Peak(1);
         Input.Press("Jump");
@@ -74,7 +74,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J4_Dash()
+    public void Dash()
     {
         float start = X;
         Tap("Dash");
@@ -95,7 +95,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J5_LedgeGrabAndClimb()
+    public void LedgeGrabAndClimb()
     {
         WalkTo(33f);
         Input.SetAxis("Horizontal", 1f);
@@ -111,7 +111,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J6_TongueGrabsPlayer()
+    public void TongueGrabsPlayer()
     {
         var preventLeft = Get<EnemyLangue>("Langue_PreventLeft");
         WalkTo(10f);
@@ -147,7 +147,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J7_LightFreesGroup0Only()
+    public void LightFreesGroup0Only()
     {
         WalkTo(10f);
         Tap("Jump", 20);
@@ -171,7 +171,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J8_DeathReloadsTheLevel()
+    public void DeathReloadsTheLevel()
     {
         var first = Player;
         Teleport(40.5f);
@@ -197,7 +197,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void J9_TipSign()
+    public void TipSign()
     {
         var tip = Obj("TexteTip");
         WalkTo(6f);
